@@ -3,6 +3,7 @@ using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using Evvovik.LoggingForwarderService.Net.Http;
 using Evvovik.Net.Http;
 
 namespace Evvovik.LoggingForwarderService
@@ -58,7 +59,7 @@ namespace Evvovik.LoggingForwarderService
 				Timeout = TimeSpan.FromMinutes(15),
 				DefaultRequestHeaders =
 				{
-					{LoggingForwarderConfig.ApiKeyHttpHeader, ApiKey}
+					{LoggingForwarderConstants.ApiKeyHttpHeader, ApiKey}
 				}
 			};
 

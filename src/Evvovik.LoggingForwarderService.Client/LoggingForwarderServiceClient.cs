@@ -23,7 +23,7 @@ namespace Evvovik.LoggingForwarderService
 
 		public async Task<LoggingForwarderServiceCollection> GetLoggingForwarderServices(string apiKey)
 		{
-			var result = await _serviceConsumer.ListServices(LoggingForwarderConfig.ServiceName);
+			var result = await _serviceConsumer.ListServices(LoggingForwarderConstants.ServiceName);
 
 			return new LoggingForwarderServiceCollection(result.Services.Select(s => new LoggingForwarderService(new Uri(s.Addresses.First().ApiLink), s.DisplayName, apiKey)));
 		}
