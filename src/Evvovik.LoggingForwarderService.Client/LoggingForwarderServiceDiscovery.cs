@@ -46,7 +46,7 @@ namespace Evvovik.LoggingForwarderService
         public async Task<List<IDiscoveredLoggingForwarderClient>> GetClientsFromSrsOnly(string apiKey, bool runningOnly = true, string accessToken = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var services = await _serviceConsumer.ListServicesBaseData(LoggingForwarderConstants.ServiceName, cancellationToken);
-            return services.Services.Select(s => (IDiscoveredLoggingForwarderClient)new DiscoveredLoggingForwarderClient(_serviceClientFactory.CreateClient(s, accessToken), _mimeTypeLookup, s.DisplayName, apiKey, s.Running, s.Registered)).ToList();
+            return services.Services.Where(s => s.Running || !runningOnly).Select(s => (IDiscoveredLoggingForwarderClient)new DiscoveredLoggingForwarderClient(_serviceClientFactory.CreateClient(s, accessToken), _mimeTypeLookup, s.DisplayName, apiKey, s.Running, s.Registered)).ToList();
         }
 
         public Task<ILoggingForwarderClient> GetLocalDiscoveredClientsFrom(string apiKey, string scheme, CancellationToken cancellationToken = new CancellationToken())

@@ -6,7 +6,7 @@ using Evvovik.LoggingForwarderService;
 
 var app = WebApplication.CreateBuilder(args).Build();
 var apiKey = app.Configuration["ApiKey"] ?? throw new ArgumentException("--ApiKey is required.");
-var dataFolder = Directory.CreateDirectory(app.Configuration["DataFolder"] ?? throw new ArgumentException("--DataFolder is required.")).FullName;
+var dataFolder = Directory.CreateDirectory(app.Configuration["DataFolder"]).FullName;
 var received = Directory.CreateDirectory(Path.Combine(dataFolder, "received")).FullName;
 var outbox = Directory.CreateDirectory(Path.Combine(dataFolder, "outbox")).FullName;
 var uploads = new ConcurrentDictionary<Guid, (UploadProgress Progress, CancellationTokenSource Abort)>();

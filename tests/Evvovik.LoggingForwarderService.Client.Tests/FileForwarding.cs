@@ -42,9 +42,7 @@ namespace Evvovik.LoggingForwarderService.Tests
         private static string WriteFile(int length)
         {
             var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, $"{Guid.NewGuid()}.bin");
-            var data = new byte[length];
-            new Random(length).NextBytes(data);
-            File.WriteAllBytes(path, data);
+            File.WriteAllBytes(path, new byte[length]);
             return path;
         }
     }
