@@ -99,13 +99,12 @@ namespace Evvovik.LoggingForwarderService
             {
                 SetLogLevel(content, logLevel);
                 content.Headers.Add("Content-Type", _mimeTypeLookup.GetMimeType(path));
-                content.Headers.Add("X-LFS-FileName", System.IO.Path.GetFileName(path));
+                content.Headers.Add("X-LFS-FileName", Path.GetFileName(path));
 
-                var guid = await _serviceClient.Post("Logging/LogAndSend", content, async responseContent =>
+                return await _serviceClient.Post("Logging/LogAndSend", content, async responseContent =>
                 {
                     return await responseContent.ReadAsJsonAsync<Guid>();
                 }, cancellationToken);
-                return guid;
             }
         }
 
@@ -117,12 +116,10 @@ namespace Evvovik.LoggingForwarderService
             var queryString = new QueryString()
                 .Add("id", guid.ToString("D"));
 
-            var progress = await _serviceClient.Get<UploadProgress>("Logging/UploadProgress", queryString, responseContent =>
+            return await _serviceClient.Get<UploadProgress>("Logging/UploadProgress", queryString, responseContent =>
             {
                 return responseContent.ReadAsJsonAsync<UploadProgress>();
             }, cancellationToken);
-
-            return progress;
         }
 
         public async Task AbortUpload(Guid guid, CancellationToken cancellationToken = default)
