@@ -54,7 +54,7 @@ namespace Evvovik.LoggingForwarderService
 
 		private HttpClient CreateHttpClient()
 		{
-			var client = new HttpClient
+			return new HttpClient
 			{
 				Timeout = TimeSpan.FromMinutes(15),
 				DefaultRequestHeaders =
@@ -62,8 +62,6 @@ namespace Evvovik.LoggingForwarderService
 					{LoggingForwarderConstants.ApiKeyHttpHeader, ApiKey}
 				}
 			};
-
-			return client;
 		}
 
 		private async Task Post(HttpContent content)
