@@ -84,8 +84,7 @@ namespace Evvovik.LoggingForwarderService
             _logger.LogDebug($"Probing localhost for existing LoggingForwarderService on ports: {startPort} - {endPort}.");
             for (int port = startPort; port < endPort; port++)
             {
-                var task = ProbePort(scheme, port, apiKey, cancellationToken);
-                loggingForwarderClients.Add(task);
+                loggingForwarderClients.Add(ProbePort(scheme, port, apiKey, cancellationToken));
             }
 
             var client = (await Task.WhenAll(loggingForwarderClients)).FirstOrDefault(s => s != null);
@@ -100,12 +99,12 @@ namespace Evvovik.LoggingForwarderService
 
         private async Task<ILoggingForwarderClient> ProbePort(string scheme, int port, string apiKey, CancellationToken cancellationToken)
         {
-            var iPAddress = await ProbePortForLoggingForwarderService(scheme, port, cancellationToken);
+            var ipAddress = await ProbePortForLoggingForwarderService(scheme, port, cancellationToken);
 
-            if (iPAddress != null)
+            if (ipAddress != null)
             {
                 _logger.LogDebug($"Local instance of Logging Forwarder Service found at 127.0.0.1:{port}");
-                return GetConfiguredLoggingForwarderService(scheme, iPAddress.ToString(), port, apiKey);
+                return GetConfiguredLoggingForwarderService(scheme, ipAddress.ToString(), port, apiKey);
             }
 
             return null;
