@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Evvovik.LoggingForwarderService.Tests
 {
-    // The file job that the new and the old client share: send a file, follow its forwarding, abort one, delete the progress.
+    // The file forwarding that the new and the old client share: send a file, follow its forwarding, abort one, delete the progress.
     public static class FileForwarding
     {
         public static async Task Check(
